@@ -1,4 +1,3 @@
-using Dragon.Gameplay;
 
 namespace Dragon.Utillities
 {
@@ -7,27 +6,27 @@ namespace Dragon.Utillities
 	/// </summary>
 	public static class BonusTypeUtil
 	{
-		public static bool ContainsNone(BonusType bt)
+		public static bool ContainsNone(this BonusType bt)
 		{
 			return bt == BonusType.None;
 		}
 
-		public static bool ContainWholeZone(BonusType bt)
+		public static bool ContainWholeZone(this BonusType bt)
 		{
 			return bt == BonusType.WholeZone;
 		}
 		
-		public static bool ContainWholeColumn(BonusType bt)
+		public static bool ContainWholeColumn(this BonusType bt)
 		{
 			return bt == BonusType.WholeColumn;
 		}
 
-		public static bool ContainWholeRow(BonusType bt)
+		public static bool ContainWholeRow(this BonusType bt)
 		{
 			return bt == BonusType.WholeRow;
 		}
 
-		public static bool ContainDragon(BonusType bt)
+		public static bool ContainDragon(this BonusType bt)
 		{
 			return bt == BonusType.Dragon;
 		}
@@ -35,7 +34,7 @@ namespace Dragon.Utillities
 		/// <summary>
 		/// True for every bonus type except None.
 		/// </summary>
-		public static bool ContainsBonus(BonusType bt)
+		public static bool ContainsBonus(this BonusType bt)
 		{
 			return BonusTypeUtil.ContainWholeZone(bt) || BonusTypeUtil.ContainWholeColumn(bt) || BonusTypeUtil.ContainWholeRow(bt) || BonusTypeUtil.ContainDragon(bt);
 		}
@@ -44,7 +43,7 @@ namespace Dragon.Utillities
 		/// True when bt is a bonus other than btExcept; ContainBonusExcept(WholeRow, WholeRow) is
 		/// false, and None is always false.
 		/// </summary>
-		public static bool ContainBonusExcept(BonusType bt, BonusType btExcept)
+		public static bool ContainBonusExcept(this BonusType bt, BonusType btExcept)
 		{
 			return BonusTypeUtil.ContainsBonus(bt) && !BonusTypeUtil.CompareBonus(bt, btExcept);
 		}

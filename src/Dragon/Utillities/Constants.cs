@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dragon.Gameplay;
 using System.Collections.Generic;
 
 namespace Dragon.Utillities

@@ -12,7 +12,7 @@ namespace Dragon.Utillities
     /// <summary>
     /// Static helpers shared by gameplay and UI; the only state is the epoch constant.
     /// </summary>
-    public class Util
+    public static class Util
     {
         /// <summary>
         /// Unix epoch with unspecified Kind; tick differences against it apply no time-zone shift.
@@ -227,7 +227,7 @@ namespace Dragon.Utillities
         /// <summary>
         /// Tolerates null; SetActive is called only when the state would change.
         /// </summary>
-        public static void show(GameObject go)
+        public static void show(this GameObject go)
         {
             if (go == null)
             {
@@ -238,7 +238,7 @@ namespace Dragon.Utillities
                 go.SetActive(true);
             }
         }
-        public static void hide(GameObject go)
+        public static void hide(this GameObject go)
         {
             if (go == null)
             {
@@ -281,7 +281,7 @@ namespace Dragon.Utillities
 
         #endregion
 
-        public static bool IsJewel(GameObject go)
+        public static bool IsJewel(this GameObject go)
         {
             if (go != null)
             {
@@ -296,7 +296,7 @@ namespace Dragon.Utillities
             return false;
         }
 
-        public static bool IsStone(GameObject go)
+        public static bool IsStone(this GameObject go)
         {
             if (go.tag.Equals(Constants.TAG_STONES))
             {
@@ -317,7 +317,7 @@ namespace Dragon.Utillities
         /// True for edge-adjacent slots and also for the same slot; diagonals fail the shared row
         /// or column test.
         /// </summary>
-        public static bool AreVerOrHorNeighbors(Shape s1, Shape s2)
+        public static bool AreVerOrHorNeighbors(this Shape s1, Shape s2)
         {
             if (s1 == null)
             {
@@ -498,7 +498,7 @@ namespace Dragon.Utillities
         /// <summary>
         /// Starts the pop-in and returns its total length: ExplosionDuration plus two bounces.
         /// </summary>
-        public static float BonusScale(GameObject bonus)
+        public static float BonusScale(this GameObject bonus)
         {
             GoTweenConfig configShow = new GoTweenConfig()
                 .scale(1f);
@@ -518,7 +518,7 @@ namespace Dragon.Utillities
         /// After the count check this compares as sets, so duplicates are ignored: [a, a, b] and
         /// [a, b, b] count as equal.
         /// </summary>
-        public static bool EqualListGo(List<GameObject> lst1, List<GameObject> lst2)
+        public static bool EqualListGo(this List<GameObject> lst1, List<GameObject> lst2)
         {
             if(lst1.Count != lst2.Count)
             {
