@@ -85,5 +85,10 @@ public class GameOverController : MonoBehaviour {
 	}
 	public void RestoreOnClick()
 	{
+        GGSoundManager.getInstance().playSFX("click", false);
+        if (UserModel.getInstanse().payment != null)
+        {
+            UserModel.getInstanse().payment.QueryProduct();
+        }
 	}
 }

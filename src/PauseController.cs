@@ -115,6 +115,11 @@ public class PauseController : MonoBehaviour {
 	}
 	public void RestoreOnClick()
 	{
+        GGSoundManager.getInstance().playSFX("click", false);
+        if (UserModel.getInstanse().payment != null)
+        {
+            UserModel.getInstanse().payment.QueryProduct();
+        }
 	}
 
     private void SetIconSound()
