@@ -166,7 +166,7 @@ public class JobTests
         {
             for (int column = 0; column < Constants.COLUMNS; column++)
             {
-                Assert.NotNull(At(row, column));
+                Assert.Equal(Util.MaterialPos(Scenes.BottomLeft, row, column), At(row, column).transform.position);
             }
         }
     }
