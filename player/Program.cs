@@ -38,6 +38,7 @@ public static class Program
         Console.SetOut(log);
         Scenes.Register();
         Engine.Load(scene);
+        Frame();
 
         var commands = new BlockingCollection<string>();
         new Thread(() =>
@@ -56,7 +57,14 @@ public static class Program
         {
             if (commands.TryTake(out string command))
             {
-                running = Run(command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                try
+                {
+                    running = Run(command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+                {
+                    Answer("missing or wrong numbers: " + command);
+                }
             }
             else
             {
