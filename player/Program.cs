@@ -99,6 +99,8 @@ public static class Program
             case "press":
                 string result = "pressed " + words.ElementAtOrDefault(1);
                 Frame(() => { if (!Press(words.ElementAtOrDefault(1))) result = "no active script has " + words.ElementAtOrDefault(1); });
+                // One frame more, so that a scene the button loads has started.
+                Frame();
                 Answer(result);
                 return true;
             case "back":
