@@ -13,7 +13,6 @@ namespace Prime31
         {
             Purchased,
             Canceled,
-            Refunded,
         }
 
         public string productId;
