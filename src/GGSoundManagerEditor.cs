@@ -98,7 +98,7 @@ public class GGSoundManagerEditor:MonoBehaviour
     {
         foreach (Transform child in transform)
         {
-            for (int i = 0; i < child.childCount - 1; i++)
+            for (int i = 0; i < child.childCount; i++)
             {
                 var sfx = child.GetChild(i);
                 if (clearActive)

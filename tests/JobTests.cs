@@ -391,14 +391,15 @@ public class JobTests
         GGSoundManager.getInstance().playSFX(Sounds.CRACK);
         Assert.Equal(2, Pool(Sounds.CRACK).childCount);
         Seconds(5);
-        Assert.Equal(1, Pool(Sounds.CRACK).childCount);
+        Assert.Equal(0, Pool(Sounds.CRACK).childCount);
 
         GGSoundManager.getInstance().playSFX(Sounds.CRACK);
-        GGSoundManager.getInstance().playSFX(Sounds.CRACK);
+        GGSoundManager.getInstance().playSFX(Sounds.WHEEl, true);
         Press("PlayOnClick");
         Engine.Frame();
         Assert.True(GameObject.Find("GGSoundManager") == manager);
-        Assert.Equal(1, Pool(Sounds.CRACK).childCount);
+        Assert.Equal(0, Pool(Sounds.CRACK).childCount);
+        Assert.Equal(0, Pool(Sounds.WHEEl).childCount);
 
         Until(() => Application.loadedLevelName == "GameScene");
         Until(() => Controller.stateCurr == GameState.NONE);
