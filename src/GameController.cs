@@ -47,6 +47,8 @@ public class GameController : MonoBehaviour
     #endregion
 
     public GameState stateCurr = GameState.START;
+    // Given back by ResumeOnClick; a selection that the pause drops comes back as NONE.
+    public GameState stateBeforePause;
     #endregion
 
     #region [Unity override]
@@ -1055,7 +1057,8 @@ public class GameController : MonoBehaviour
         }
 
 
-        if(hitGo != null)
+        // A swap in progress still needs its pair when the game resumes.
+        if(hitGo != null && this.stateCurr != GameState.PROCESSING)
         {
             hitGo.GetComponent<JewelController>().Selected = false;
             hitGo = null;
@@ -1069,6 +1072,7 @@ public class GameController : MonoBehaviour
         // Game time is stopped here. Real-time gift timers are held in place because the PAUSE
         // state clears checkTimePlay.
         Time.timeScale = 0;
+        stateBeforePause = this.stateCurr == GameState.SELECTED ? GameState.NONE : this.stateCurr;
         this.stateCurr = GameState.PAUSE;
     }
 }

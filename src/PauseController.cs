@@ -56,8 +56,9 @@ public class PauseController : MonoBehaviour {
 	public void ResumeOnClick()
 	{
         GGSoundManager.getInstance().playSFX("click", false);
-		// Hands control back to the game before the panel goes and time restarts.
-		gameController.stateCurr = GameState.NONE;
+		// Hands the game back the state it had, so a swap or combo that was running goes on to
+		// its end before input returns; then the panel goes and time restarts.
+		gameController.stateCurr = gameController.stateBeforePause;
 		Destroy (this.gameObject);
         Time.timeScale = 1;
 	}

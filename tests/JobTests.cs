@@ -304,6 +304,18 @@ public class JobTests
         Assert.Equal(GameState.NONE, Controller.stateCurr);
         Assert.Equal(1, Time.timeScale);
 
+        // Paused while the swap waits for its animation: it goes on after the resume, and a drag
+        // before it settles does nothing.
+        Board((4, 0, "2"), (5, 0, "2"), (6, 1, "2"));
+        int score = UserModel.getInstanse().Score;
+        Engine.Frame(() => { Input.mousePosition = OnScreen(6, 1); Input.mouseHeld = true; });
+        Engine.Frame(() => Input.mousePosition = OnScreen(6, 0));
+        Engine.Frame(() => Input.mouseHeld = false);
+        Press("PauseOnCLick");
+        Press("ResumeOnClick");
+        Drag(7, 3, 7, 4);
+        Assert.True(UserModel.getInstanse().Score >= score + 30);
+
         int ads = 0;
         for (int pause = 1; pause <= 5; pause++)
         {
