@@ -706,9 +706,9 @@ public class GameController : MonoBehaviour
         {
             for (int col = 0; col < Constants.COLUMNS; col++)
             {
-                // Pieces from the previous board are hidden, not destroyed. The new ShapeArray
-                // replaces the old references.
-                shapeArray[row, col].hide();
+                // Pieces from the previous board are destroyed; the new ShapeArray replaces the
+                // old references.
+                RemoveFromScene(shapeArray[row, col]);
             }
         }
     }

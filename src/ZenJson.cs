@@ -224,7 +224,7 @@ public class ZenJson : MonoBehaviour {
         // Runs once when the component starts, logging and saving the table.
         string json = jsonBuilderDepthInfo();
         Debug.Log(json);
-        File.WriteAllText("D:\\DepthInfo.txt", json);
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "DepthInfo.txt"), json);
 	}
 	
 	// Update is called once per frame

@@ -428,8 +428,9 @@ public class JobTests
         Engine.Frame();
         string depthInfo = Resources.Load<TextAsset>("Data/DepthInfo").text;
         Assert.Contains(depthInfo, Log.ToString());
-        Assert.Equal(depthInfo, File.ReadAllText("D:\\DepthInfo.txt"));
-        File.Delete("D:\\DepthInfo.txt");
+        string saved = Path.Combine(Application.persistentDataPath, "DepthInfo.txt");
+        Assert.Equal(depthInfo, File.ReadAllText(saved));
+        File.Delete(saved);
         Assert.Equal(Resources.Load<TextAsset>("Data/GiftInfo").text, GameObject.Find("ZenJson").GetComponent<ZenJson>().jsonBuilderGiftInfo());
     }
 

@@ -206,6 +206,8 @@ namespace UnityEngine
     public static class Application
     {
         public static string loadedLevelName = string.Empty;
+        // Files the program writes go next to it.
+        public static string persistentDataPath = AppContext.BaseDirectory;
         // Set by Quit; the player ends when it sees it.
         public static bool quit;
 

@@ -515,8 +515,8 @@ namespace Dragon.Utillities
         #endregion
         #region Others
         /// <summary>
-        /// After the count check this compares as sets, so duplicates are ignored: [a, a, b] and
-        /// [a, b, b] count as equal.
+        /// After the count check this compares as sets both ways, so duplicates are ignored: [a, a, b]
+        /// and [a, b, b] count as equal, [a, a] and [a, b] do not.
         /// </summary>
         public static bool EqualListGo(this List<GameObject> lst1, List<GameObject> lst2)
         {
@@ -524,7 +524,7 @@ namespace Dragon.Utillities
             {
                 return false;
             }
-            var comparation = lst1.Except(lst2);
+            var comparation = lst1.Except(lst2).Union(lst2.Except(lst1));
             if (comparation.Count() == 0)
             {
                 return true;
