@@ -515,8 +515,8 @@ namespace Dragon.Utillities
         #endregion
         #region Others
         /// <summary>
-        /// After the count check this compares as sets both ways, so duplicates are ignored: [a, a, b]
-        /// and [a, b, b] count as equal, [a, a] and [a, b] do not.
+        /// After the count check this compares as sets, both ways, so duplicates are ignored:
+        /// [a, a, b] and [a, b, b] count as equal, [a, a] and [a, b] do not.
         /// </summary>
         public static bool EqualListGo(this List<GameObject> lst1, List<GameObject> lst2)
         {
