@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Dragon.Databases;
+using Dragon.Entity;
 using Dragon.Models;
 using Dragon.Sounds;
 using Dragon.Utillities;
@@ -22,10 +23,10 @@ public class GameController : MonoBehaviour
 
     ShapeArray shapeArray;
 
-    public UnityEngine.UI.Text txtScore;
-    public UnityEngine.UI.Text txtBestScore;
-    public UnityEngine.UI.Text txtDepth;
-    public UnityEngine.UI.Text txtX2;
+    public Text txtScore;
+    public Text txtBestScore;
+    public Text txtDepth;
+    public Text txtX2;
     public Image processImg, freezeImg;
     public Sprite[] processSpr;
 
@@ -146,7 +147,7 @@ public class GameController : MonoBehaviour
             StopCheckPotential();
             checkTimePlay = false;
             // gameover and popup, click ok = retry
-            var obj = Dragon.Utillities.Util.createPrefab("Prefabs/Common/GameOverPopup");
+            var obj = Util.createPrefab("Prefabs/Common/GameOverPopup");
             GameObject go = GameObject.Instantiate(obj) as GameObject;
             go.transform.SetParent(Util.CanvasPopupPanel);
         }
@@ -271,7 +272,7 @@ public class GameController : MonoBehaviour
             combo++;
             if (combo >= Constants.ComboForGoodJob || totalLstDestroy.Count >= Constants.NumMatchesForGoodJob)
             {
-                addImageText(0);
+                addImageText(ImageText.GOOD_JOB);
                 combo = 0;
             }
             /* Place bonus jewels */
@@ -326,10 +327,9 @@ public class GameController : MonoBehaviour
                 BonusTime(Constants.TimeBonus);
 
                 // add render game again
-                hitGoes.AddRange(CollapseUnionNew.ToList().Where(go =>
+                hitGoes.AddRange(CollapseUnionNew.Where(go =>
                 {
-                    bool b = true;
-                    return shapeArray.Contains(go) == b;
+                    return shapeArray.Contains(go);
                 }).ToList());
 
           
@@ -400,7 +400,7 @@ public class GameController : MonoBehaviour
         }
 
         string jewel = (string)datas[0];
-        BonusType bonus = (BonusType)(int)datas[1];
+        BonusType bonus = (BonusType)datas[1];
         int row = (int)datas[2];
         int col = (int)datas[3];
 
@@ -763,7 +763,7 @@ public class GameController : MonoBehaviour
             }
         }
 
-        addImageText(1);
+        addImageText(ImageText.NO_MOVE);
         this.stateCurr = GameState.WAITBEFOREGAMEOVER;
         yield return new WaitForSeconds(Constants.WaitBeforeGameOver);
         this.stateCurr = GameState.GAMEOVER;
@@ -834,7 +834,7 @@ public class GameController : MonoBehaviour
             score *= 2;
         }
 
-        Dragon.Models.UserModel.getInstanse().Score += score;
+        UserModel.getInstanse().Score += score;
         UserModel.getInstanse().CheckBestScore();
 
         txtScore.text = UserModel.getInstanse().Score.ToString();
@@ -908,7 +908,7 @@ public class GameController : MonoBehaviour
 
     private IEnumerator TimeUp()
     {
-        addImageText(2);
+        addImageText(ImageText.TIME_UP);
         this.stateCurr = GameState.WAITBEFOREGAMEOVER;
         yield return new WaitForSeconds(Constants.WaitBeforeGameOver);
         this.stateCurr = GameState.GAMEOVER;
@@ -933,7 +933,7 @@ public class GameController : MonoBehaviour
             long time = Database.dictGiftInfo[giftId].time_active;
             switch (giftId)
             {
-                case 1: // freeze
+                case GiftInfoEntity.FREEZE_TIME:
                     GGSoundManager.getInstance().playSFX(Sounds.FREEZE);
                     Util.ToastMsg(giftName, 2);
                     MiniModel.getInstanse().miniFreezeTime.Active(time);
@@ -941,11 +941,11 @@ public class GameController : MonoBehaviour
                     freezeImg.gameObject.show();
                     break;
 
-                case 2: // buff
+                case GiftInfoEntity.BONUS_TIME:
                     BonusTime(time);
                     break;
 
-                case 3: // doublepoints
+                case GiftInfoEntity.DOUBLE_POINTS:
                     Util.ToastMsg(giftName, 2);
                     GGSoundManager.getInstance().playSFX(Sounds.BUFF);
                     MiniModel.getInstanse().miniDoublePoints.Active(time);
@@ -1065,7 +1065,7 @@ public class GameController : MonoBehaviour
             hitGo2 = null;
         }
 
-        var obj = Dragon.Utillities.Util.createPrefab("Prefabs/Common/PausePopup");
+        var obj = Util.createPrefab("Prefabs/Common/PausePopup");
         GameObject go = GameObject.Instantiate(obj) as GameObject;
         go.transform.SetParent(Util.CanvasPopupPanel);
 
