@@ -306,7 +306,7 @@ public class ShapeArray
 		// Both lines found means an L or T shape. At this point result holds both lists with the
 		// hit jewel twice, so its count is at least 6 (3 + 3 entries for 5 tiles). That is enough
 		// for the zone rule in CheckCreateBonus.
-		if (matches.Count >= 3 && matchesVer.Count >= 3) {
+		if (matches.Count >= Constants.MinMatchesNormal && matchesVer.Count >= Constants.MinMatchesNormal) {
 			CheckCreateBonus (result, true);
 		}
 		var listCacheStoneForCheckBonus = new List<GameObject> ();
@@ -362,23 +362,20 @@ public class ShapeArray
 				result.AddRange (matches.Union (matches2).Distinct ().ToList ());
 			}
 		} else {
-			// Passed crosswise: the local named dragon holds the partner tile and go holds the
-			// dragon tile, so GetDestroyByDragon receives the partner as its go and the dragon as
-			// its dragon. With two dragons, go2 becomes the partner and the whole-board branch
-			// runs.
-			var dragon = BonusTypeUtil.ContainDragon (item1.Bonus) ? go2 : go1;
-			var go = BonusTypeUtil.ContainDragon (item1.Bonus) ? go1 : go2;
-			result.AddRange (GetDestroyByDragon (dragon, go));
+			// GetDestroyByDragon receives the partner as its go and the dragon as its dragon. With
+			// two dragons, go2 becomes the partner and the whole-board branch runs.
+			var partner = BonusTypeUtil.ContainDragon (item1.Bonus) ? go2 : go1;
+			var dragon = BonusTypeUtil.ContainDragon (item1.Bonus) ? go1 : go2;
+			result.AddRange (GetDestroyByDragon (partner, dragon));
 		}
 		result.AddRange (CheckMatchNomal (go1).Union (CheckMatchNomal (go2)).Distinct ().ToList ());
 
-		var matches3 = result;
 		var listCacheStoneForCheckBonus = new List<GameObject> ();
 		// The swapped pair is pre-cached so ActiveBonusDeep does not fire their bonuses a second
 		// time.
 		listCacheStoneForCheckBonus.Add (go1);
 		listCacheStoneForCheckBonus.Add (go2);
-		result = ActiveBonusDeep (matches3, listCacheStoneForCheckBonus);
+		result = ActiveBonusDeep (result, listCacheStoneForCheckBonus);
 
 		return result.Distinct ().ToList ();
 	}
@@ -404,7 +401,7 @@ public class ShapeArray
 					break;
 				}
 			}
-			if (isHor == true)
+			if (isHor)
 			{
 				for (int i = 3; i > 0; i--)
 				{
@@ -916,10 +913,10 @@ public class ShapeArray
 	private List<GameObject> ContainsBonus(List<GameObject> matches, List<GameObject> cache)
 	{
 		var mats = new List<GameObject>();
-		foreach (var matche in matches) {
+		foreach (var match in matches) {
 			// Keeps only bonus tiles that are not yet in cache, meaning not yet fired.
-			if (matche != null && BonusTypeUtil.ContainsBonus (matche.GetComponent<Shape> ().Bonus) && !cache.Contains(matche)) {
-				mats.Add (matche);
+			if (match != null && BonusTypeUtil.ContainsBonus (match.GetComponent<Shape> ().Bonus) && !cache.Contains(match)) {
+				mats.Add (match);
 			}
 		}
 		return mats.Distinct().ToList();
