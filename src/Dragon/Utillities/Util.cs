@@ -37,26 +37,22 @@ namespace Dragon.Utillities
         /// </summary>
         public static string StringColor(string source, string colorHTMLformat)
         {
-            string _source = "<color=\"" + colorHTMLformat + "\">" + source + "</color>";
-            return _source;
+            return "<color=\"" + colorHTMLformat + "\">" + source + "</color>";
         }
 
         public static string StringSize(string source, int fontSize)
         {
-            string _source = "<size=" + fontSize + ">" + source + "</size>";
-            return _source;
+            return "<size=" + fontSize + ">" + source + "</size>";
         }
 
         public static string StringBoldface(string source)
         {
-            string _source = "<b>" + source + "</b>";
-            return _source;
+            return "<b>" + source + "</b>";
         }
 
         public static string StringItalics(string source)
         {
-            string _source = "<i>" + source + "</i>";
-            return _source;
+            return "<i>" + source + "</i>";
         }
 
         /// <summary>
@@ -65,8 +61,8 @@ namespace Dragon.Utillities
         /// </summary>
         public static long calculatingDateTime(System.DateTime iDate, string format)
         {
-            long tickers = iDate.Ticks - DateTimeBegin.Ticks;
-            System.TimeSpan myspan = new System.TimeSpan(tickers);
+            long ticks = iDate.Ticks - DateTimeBegin.Ticks;
+            System.TimeSpan myspan = new System.TimeSpan(ticks);
             // Stays 0 for any format other than the five names below.
             long ret = 0;
             if( format.Equals("milliseconds"))
@@ -94,9 +90,8 @@ namespace Dragon.Utillities
         /// </summary>
         public static long calculatingTimePass(System.DateTime iDate)
         {
-            long passTickers = DateTime.Now.Ticks - iDate.Ticks;
-            long timePass = (long) TimeSpan.FromTicks(passTickers).TotalSeconds;
-            return timePass;
+            long passTicks = DateTime.Now.Ticks - iDate.Ticks;
+            return (long) TimeSpan.FromTicks(passTicks).TotalSeconds;
         }
 
         /// <summary>
@@ -146,23 +141,23 @@ namespace Dragon.Utillities
         }
 
         /// <summary>
-        /// Whatever its name, the argument is read as milliseconds since the epoch in UTC. The
-        /// result is a short "ago" label.
+        /// The argument is read as milliseconds since the epoch in UTC. The result is a short
+        /// "ago" label.
         /// </summary>
-        public static string getTimeDisplay(long remainSeconds)
+        public static string getTimeDisplay(long timestampMilliseconds)
         {
-            //Prase TimeStamp to DateTime
-            long millionSeconds = DateTimeBegin.Ticks / 10000;
+            //Parse TimeStamp to DateTime
+            long epochMilliseconds = DateTimeBegin.Ticks / 10000;
             // Adding the epoch's own millisecond offset and multiplying by 10000 gives ticks.
             // ToLocalTime treats the unspecified Kind as UTC.
-            DateTime iDate = new DateTime((remainSeconds + millionSeconds) * 10000).ToLocalTime();
-            //Calcullator time pass
-            remainSeconds = DateTime.Now.Ticks - iDate.Ticks;
-            int iScreconds = (int) TimeSpan.FromTicks(remainSeconds).TotalSeconds;
-            //Diplay time ago
-            int hour = iScreconds / 3600;
-            int minutes = (iScreconds - hour * 3600) / 60;
-            int seconds = iScreconds - (hour * 3600 + minutes * 60);
+            DateTime iDate = new DateTime((timestampMilliseconds + epochMilliseconds) * 10000).ToLocalTime();
+            //Calculate time pass
+            long passTicks = DateTime.Now.Ticks - iDate.Ticks;
+            int totalSeconds = (int) TimeSpan.FromTicks(passTicks).TotalSeconds;
+            //Display time ago
+            int hour = totalSeconds / 3600;
+            int minutes = (totalSeconds - hour * 3600) / 60;
+            int seconds = totalSeconds - (hour * 3600 + minutes * 60);
             // At most two units show, and minutes only when the hour part is zero: 25 h gives "1d
             // 1h ago", 24 h 5 m gives "1d 5m ago".
             if (hour >= 24)
@@ -208,7 +203,7 @@ namespace Dragon.Utillities
         {
             float refX = canvasScaler.referenceResolution.x;
             float refY = canvasScaler.referenceResolution.y;
-            bool isMatchWidth = canvasScaler.matchWidthOrHeight == 0 ? true : false;
+            bool isMatchWidth = canvasScaler.matchWidthOrHeight == 0;
             Vector3 temp = Camera.main.WorldToScreenPoint(worldPoint);
             float factor = 1f;
             if (isMatchWidth)
@@ -524,8 +519,8 @@ namespace Dragon.Utillities
             {
                 return false;
             }
-            var comparation = lst1.Except(lst2).Union(lst2.Except(lst1));
-            if (comparation.Count() == 0)
+            var difference = lst1.Except(lst2).Union(lst2.Except(lst1));
+            if (difference.Count() == 0)
             {
                 return true;
             }
