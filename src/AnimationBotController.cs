@@ -16,12 +16,12 @@ public class AnimationBotController : MonoBehaviour {
 		if (run) {
 			anim.StopPlayback ();
 			lines.Translate (Vector3.left  * Time.deltaTime*0.3f);
-			foreach (Transform tansBG in lines) {
-				if (!checkInCamera (tansBG.position, 100f)) {
-					if (tansBG.position.x <= -6.4f) {
-						tansBG.gameObject.SetActive(false);
-						tansBG.localPosition = new Vector3(tansBG.localPosition.x + 1920, tansBG.localPosition.y, tansBG.localPosition.z);
-						tansBG.gameObject.SetActive(true);
+			foreach (Transform transBG in lines) {
+				if (!checkInCamera (transBG.position, 100f)) {
+					if (transBG.position.x <= -6.4f) {
+						transBG.gameObject.SetActive(false);
+						transBG.localPosition = new Vector3(transBG.localPosition.x + 1920, transBG.localPosition.y, transBG.localPosition.z);
+						transBG.gameObject.SetActive(true);
 					}
 				}
 			}
@@ -34,8 +34,6 @@ public class AnimationBotController : MonoBehaviour {
 
 		var pos = Camera.main.WorldToScreenPoint(centerObj);
 
-		var outSide = (pos.x + sizeObj > 0 && pos.x - sizeObj < Screen.width && pos.y + sizeObj > 0 && pos.y - sizeObj < Screen.height);
-
-		return outSide;
+		return (pos.x + sizeObj > 0 && pos.x - sizeObj < Screen.width && pos.y + sizeObj > 0 && pos.y - sizeObj < Screen.height);
 	}
 }

@@ -11,7 +11,7 @@ public class CanvasAdjust : MonoBehaviour
     void Awake()
     {
 		float standard_ratio = STANDARD_WIDTH/STANDARD_HEIGHT;
-		float current_ratio = (float)Screen.width/(float)Screen.height;
+		float current_ratio = (float)Screen.width/Screen.height;
 		if (current_ratio > standard_ratio) {
 			canvasScaler.matchWidthOrHeight = 1;
 		}else{

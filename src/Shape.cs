@@ -34,9 +34,9 @@ public class Shape : MonoBehaviour
         Column = column;
     }
 
-    public bool IsSameType(string item)
+    public bool IsSameType(string type)
     {
-        if (item != null && Type.Equals(item))
+        if (type != null && Type.Equals(type))
             return true;
         return false;
     }
