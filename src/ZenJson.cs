@@ -1,6 +1,7 @@
 using SimpleJSON;
 using System.Collections.Generic;
 using System.IO;
+using Dragon.Entity;
 using UnityEngine;
 
 /// <summary>
@@ -19,29 +20,28 @@ public class ZenJson : MonoBehaviour {
         var array = new JSONArray();
         json.Add("DepthInfo", array);
         // Depths 0 through 50 inclusive, 51 entries; depths above 49 share one band.
-        for (int i = 0; i <= 50; i++)
+        for (int depth = 0; depth <= 50; depth++)
         {
-            int Id = i;
             var temp = new JSONClass();
-            temp.Add("depth", new JSONData(Id));
+            temp.Add("depth", new JSONData(depth));
             var values = new JSONArray();
             temp.Add("stones", values);
             // Stored flat as id, odds pairs, e.g. [1, 0.4, 2, 0.5, 3, 0.1] at depth 35.
             values.Add(new JSONData(1));
-            values.Add(new JSONData(GetPercentStone(Id, 1)));
+            values.Add(new JSONData(GetPercentStone(depth, 1)));
             values.Add(new JSONData(2));
-            values.Add(new JSONData(GetPercentStone(Id, 2)));
+            values.Add(new JSONData(GetPercentStone(depth, 2)));
             values.Add(new JSONData(3));
-            values.Add(new JSONData(GetPercentStone(Id, 3)));
+            values.Add(new JSONData(GetPercentStone(depth, 3)));
             var gifts = new JSONArray();
             temp.Add("gifts", gifts);
             gifts.Add(new JSONData(1));
-            gifts.Add(new JSONData(GetPercentGift(Id, 1)));
+            gifts.Add(new JSONData(GetPercentGift(depth, 1)));
             gifts.Add(new JSONData(2));
-            gifts.Add(new JSONData(GetPercentGift(Id, 2)));
+            gifts.Add(new JSONData(GetPercentGift(depth, 2)));
             gifts.Add(new JSONData(3));
-            gifts.Add(new JSONData(GetPercentGift(Id, 3)));
-            temp.Add("max_gift", new JSONData(GetMaxGiftInGame(Id)));
+            gifts.Add(new JSONData(GetPercentGift(depth, 3)));
+            temp.Add("max_gift", new JSONData(GetMaxGiftInGame(depth)));
             array.Add(temp);
         }
         return json.ToString();
@@ -180,7 +180,7 @@ public class ZenJson : MonoBehaviour {
             var temp = new JSONClass();
             temp.Add("id", new JSONData(id));
             temp.Add("name", new JSONData(getGiftName(id)));
-            temp.Add("time_active", new JSONData(getGifTimeActiveInSeconds(id)));
+            temp.Add("time_active", new JSONData(getGiftTimeActiveInSeconds(id)));
             array.Add(temp);
         }
         return json.ToString();
@@ -189,11 +189,11 @@ public class ZenJson : MonoBehaviour {
     {
         switch (id)
         {
-            case 1:
+            case GiftInfoEntity.FREEZE_TIME:
                 return "Freeze Time";
-            case 2:
+            case GiftInfoEntity.BONUS_TIME:
                 return "Bonus Time";
-            case 3:
+            case GiftInfoEntity.DOUBLE_POINTS:
                 return "Double Points";
             default:
                 return string.Empty;
@@ -204,15 +204,15 @@ public class ZenJson : MonoBehaviour {
     /// <summary>
     /// Unknown ids return 0 seconds.
     /// </summary>
-    public long getGifTimeActiveInSeconds(int id)
+    public long getGiftTimeActiveInSeconds(int id)
     {
         switch (id)
         {
-            case 1:
+            case GiftInfoEntity.FREEZE_TIME:
                 return 10;
-            case 2:
+            case GiftInfoEntity.BONUS_TIME:
                 return 5;
-            case 3:
+            case GiftInfoEntity.DOUBLE_POINTS:
                 return 10;
             default:
                 return 0;

@@ -414,7 +414,7 @@ public class RuleTests
         foreach (var (id, g) in Database.dictGiftInfo)
         {
             Assert.Equal(zen.getGiftName(id), g.name);
-            Assert.Equal(zen.getGifTimeActiveInSeconds(id), g.time_active);
+            Assert.Equal(zen.getGiftTimeActiveInSeconds(id), g.time_active);
         }
     }
 
