@@ -317,10 +317,10 @@ public class GameController : MonoBehaviour
                 Util.MaterialMoveUp(BottomLeft.position, upMatInfo.ListGoMat);
                 Util.MaterialMoveUp(BottomLeft.position, newStoneInfo.ListGoMat);
                 animBotControl.run = true;
-                GGSoundManager.getInstance().playSFX(Sounds.WHEEl, true);
+                GGSoundManager.getInstance().playSFX(Sounds.WHEEL, true);
                 yield return new WaitForSeconds(Constants.MatUpDuration);
                 animBotControl.run = false;
-                GGSoundManager.getInstance().stopSFX(Sounds.WHEEl);
+                GGSoundManager.getInstance().stopSFX(Sounds.WHEEL);
 
                 txtDepth.text = UserModel.getInstanse().Depth.ToString();
                 // Each dig adds bonus time, capped at the maximum.

@@ -391,12 +391,12 @@ public class JobTests
         GameObject manager = GameObject.Find("GGSoundManager");
         GGSoundManager.getInstance().playSFX(Sounds.CRACK);
         GGSoundManager.getInstance().playSFX(Sounds.CRACK);
-        GGSoundManager.getInstance().playSFX(Sounds.WHEEl, true);
-        GGSoundManager.getInstance().playSFX(Sounds.WHEEl, true);
+        GGSoundManager.getInstance().playSFX(Sounds.WHEEL, true);
+        GGSoundManager.getInstance().playSFX(Sounds.WHEEL, true);
         Assert.Equal(2, Pool(Sounds.CRACK).childCount);
-        Assert.Equal(1, Pool(Sounds.WHEEl).childCount);
-        GGSoundManager.getInstance().stopSFX(Sounds.WHEEl);
-        Assert.False(Pool(Sounds.WHEEl).GetChild(0).GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(1, Pool(Sounds.WHEEL).childCount);
+        GGSoundManager.getInstance().stopSFX(Sounds.WHEEL);
+        Assert.False(Pool(Sounds.WHEEL).GetChild(0).GetComponent<AudioSource>().isPlaying);
 
         Seconds(1);
         Assert.False(Pool(Sounds.CRACK).GetChild(0).gameObject.activeSelf);
@@ -406,12 +406,12 @@ public class JobTests
         Assert.Equal(0, Pool(Sounds.CRACK).childCount);
 
         GGSoundManager.getInstance().playSFX(Sounds.CRACK);
-        GGSoundManager.getInstance().playSFX(Sounds.WHEEl, true);
+        GGSoundManager.getInstance().playSFX(Sounds.WHEEL, true);
         Press("PlayOnClick");
         Engine.Frame();
         Assert.True(GameObject.Find("GGSoundManager") == manager);
         Assert.Equal(0, Pool(Sounds.CRACK).childCount);
-        Assert.Equal(0, Pool(Sounds.WHEEl).childCount);
+        Assert.Equal(0, Pool(Sounds.WHEEL).childCount);
 
         Until(() => Application.loadedLevelName == "GameScene");
         Until(() => Controller.stateCurr == GameState.NONE);

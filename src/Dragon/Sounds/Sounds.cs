@@ -7,7 +7,7 @@ namespace Dragon.Sounds
 	{
 		public const string CRACK = "crack";
 		public const string DROP = "drop";
-		public const string WHEEl = "wheel";
+		public const string WHEEL = "wheel";
 		public const string HINT = "hint";
 		public const string EFFECT_ZONE = "effect_zone";
 		public const string EFFECT_NONE = "effect_none";
